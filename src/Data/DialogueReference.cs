@@ -1,0 +1,10 @@
+using System;
+
+namespace ElleLia.VF.Dialogues.Data {
+    [Serializable]
+    public class DialogueReference {
+        public bool IsForced;
+        public string Actor;
+        public string Conversation;
+    }
+}
