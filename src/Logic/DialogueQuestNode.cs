@@ -1,6 +1,7 @@
 using System.Collections;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Quests.Logic;
+using ElleLia.Core.Settings;
 using PixelCrushers.DialogueSystem;
 using UnityEngine;
 

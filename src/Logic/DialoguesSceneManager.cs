@@ -8,7 +8,6 @@ using ElleLia.Core.Save.Data;
 using ElleLia.Helpers;
 using ElleLia.VF.Dialogues.Data;
 using ElleLia.VF.Save.Logic;
-using DialogueSystem.PixelCrushers.DialogueSystem;
 using PixelCrushers.DialogueSystem;
 using ElleLia.VF.Interaction.Logic;
 
