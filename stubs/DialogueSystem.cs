@@ -89,7 +89,16 @@ namespace PixelCrushers.DialogueSystem
 
     public static class Lua
     {
-        internal static readonly Script _script = new Script();
+        internal static readonly Script _script;
+
+        /// <summary>MoonSharp takes the UnityEngine stand-in for Unity and prints that it found no Unity assets.</summary>
+        static Lua()
+        {
+            TextWriter console = Console.Out;
+            Console.SetOut(TextWriter.Null);
+            _script = new Script();
+            Console.SetOut(console);
+        }
 
         public struct Result
         {
@@ -107,6 +116,8 @@ namespace PixelCrushers.DialogueSystem
         }
 
         public static void UnregisterFunction(string p_name) => _script.Globals.Remove(p_name);
+
+        public static void Run(string p_code) => _script.DoString(p_code);
     }
 
     /// <summary>Variables and actor fields live in the Lua tables Variable and Actor.</summary>
@@ -213,7 +224,7 @@ namespace PixelCrushers.DialogueSystem
             string script = Field.Lookup(p_entry.fields, "Script");
             if (!string.IsNullOrEmpty(script))
             {
-                Lua._script.DoString(script);
+                Lua.Run(script);
             }
             p_entry.onExecute.Invoke();
             string text = Field.Lookup(p_entry.fields, "Dialogue Text");

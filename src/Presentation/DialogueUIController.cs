@@ -107,9 +107,10 @@ namespace ElleLia.VF.Dialogues.Presentation
         {
             ShowHidePanel(true, true);
 
-            // Assumes ActiveInterlocutor and its settler are set when the start event fires.
-            _tooltipController.SetupTooltip(_dialoguesManager.ActiveInterlocutor.SettlerManager);
-            _settlerName.text = _dialoguesManager.ActiveInterlocutor.SettlerManager.BaseInfo.Name;
+            // A conversation started without an interlocutor (by name, from a quest or a script), or
+            // with one that is no settler, gets no info icon and no name.
+            _tooltipController.SetupTooltip(_dialoguesManager.ActiveInterlocutor?.SettlerManager);
+            _settlerName.text = _dialoguesManager.ActiveInterlocutor?.SettlerManager?.BaseInfo.Name;
             
             _tooltipController.Deactivate();
         }
