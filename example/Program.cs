@@ -195,51 +195,37 @@ public class Host
     public void Do(string p_line)
     {
         string[] words = p_line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        string argument = words.ElementAtOrDefault(1);
-        if (words.Length == 0)
-        {
-            return;
-        }
-        if (new[] { "toggle", "indialogue", "wait", "face" }.Contains(words[0]) && !Npcs.ContainsKey(argument ?? ""))
-        {
-            Console.WriteLine($"There is no NPC called {argument}.");
-            return;
-        }
-        int index = int.TryParse(argument, out int number) ? number - 1 : -1;
-        if (new[] { "hover", "leave", "choose" }.Contains(words[0]) && (index < 0 || index >= Buttons.Length || !Buttons[index].gameObject.activeInHierarchy))
-        {
-            Console.WriteLine($"There is no reply {argument}.");
-            return;
-        }
-        var args = argument != null && Npcs.ContainsKey(argument) ? new Args(Npcs[argument]) : null;
+        string name = words.ElementAtOrDefault(1);
+        GameObject npc = Npcs.GetValueOrDefault(name ?? "");
+        var args = new Args(npc);
+        var button = int.TryParse(name, out int number) && number > 0 && number <= Buttons.Length && Buttons[number - 1].gameObject.activeInHierarchy ? Buttons[number - 1] : null;
         var pointer = new UnityEngine.EventSystems.PointerEventData();
-        switch (words[0])
+        switch (words.FirstOrDefault())
         {
-            case "look" when argument == null || Npcs.ContainsKey(argument): _lookedAt = argument == null ? null : Npcs[argument]; break;
+            case "look" when name == null || npc != null: _lookedAt = npc; break;
             case "talk": Console.WriteLine(Player.Interact() ? "You start talking." : "There is no one you can talk to."); break;
-            case "hover": Buttons[index].OnPointerEnter(pointer); break;
-            case "leave": Buttons[index].OnPointerExit(pointer); break;
-            case "choose":
-                Buttons[index].OnPointerClick(pointer);
-                Buttons[index].OnClick();
+            case "hover" when button != null: button.OnPointerEnter(pointer); break;
+            case "leave" when button != null: button.OnPointerExit(pointer); break;
+            case "choose" when button != null:
+                button.OnPointerClick(pointer);
+                button.OnClick();
                 break;
             case "info": _info.OnPointerEnter(pointer); break;
             case "noinfo": _info.OnPointerExit(pointer); break;
-            case "locale" when argument != null: LocalizationManager.SetLocale(argument); break;
-            case "start" when argument != null: Dialogues.StartDialogue(argument, words.ElementAtOrDefault(2) ?? ""); break;
+            case "locale" when name != null: LocalizationManager.SetLocale(name); break;
+            case "start" when name != null: Dialogues.StartDialogue(name, words.ElementAtOrDefault(2) ?? ""); break;
             case "stop": Dialogues.StopDialogue(); break;
-            case "toggle": new InstructionToggleInterlocutor().Set("_toggle", new PropertyGetBool(words.ElementAtOrDefault(2) == "on")).Schedule(args); break;
-            case "indialogue":
+            case "toggle" when npc != null: new InstructionToggleInterlocutor().Set("_toggle", new PropertyGetBool(words.ElementAtOrDefault(2) == "on")).Schedule(args); break;
+            case "indialogue" when npc != null:
                 var condition = new ConditionIsCharacterInDialogue();
-                Console.WriteLine($"{condition} ({argument}): {condition.Check(args)}");
+                Console.WriteLine($"{condition} ({name}): {condition.Check(args)}");
                 break;
-            case "wait":
-                _waits.Add((argument, new InstructionWaitUntilDialogueEnd().Set("_character", GetGameObjectSelf.Create()).Schedule(args)));
-                break;
-            case "face": Console.WriteLine($"Rotation of {argument} to the player: {new PropertyGetRotationToPlayer().Set("_character", GetGameObjectSelf.Create()).Get(args)}"); break;
+            case "wait" when npc != null: _waits.Add((name, new InstructionWaitUntilDialogueEnd().Set("_character", GetGameObjectSelf.Create()).Schedule(args))); break;
+            case "face" when npc != null: Console.WriteLine($"Rotation of {name} to the player: {new PropertyGetRotationToPlayer().Set("_character", GetGameObjectSelf.Create()).Get(args)}"); break;
             case "quest": Console.WriteLine("Objective: " + (Quest.ObjectiveText ?? "(quest done)")); break;
-            case "save" when argument != null: Scene.GetElement<SaveSceneManager>().SaveGame(argument); break;
-            case "load" when argument != null: Scene.GetElement<SaveSceneManager>().LoadGame(argument); break;
+            case "save" when name != null: Scene.GetElement<SaveSceneManager>().SaveGame(name); break;
+            case "load" when name != null: Scene.GetElement<SaveSceneManager>().LoadGame(name); break;
+            case null: return;
             default:
                 Console.WriteLine($"Unknown action or name: {p_line}");
                 return;

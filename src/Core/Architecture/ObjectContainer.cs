@@ -40,35 +40,14 @@ namespace ElleLia.Core.Architecture.Logic
 
         internal void Dispose() => _elements.Run(m => m.DisposeElement());
 
-        private void OnEnable()
+        private void OnEnable() => SetEnabled(true);
+        private void OnDisable() => SetEnabled(false);
+
+        internal void SetEnabled(bool p_enabled)
         {
             if (_initialized)
             {
-                _elements.Run(m => m.EnableElement());
-            }
-        }
-
-        private void OnDisable()
-        {
-            if (_initialized)
-            {
-                _elements.Run(m => m.DisableElement());
-            }
-        }
-
-        internal void EnableIfActive()
-        {
-            if (gameObject.activeInHierarchy)
-            {
-                OnEnable();
-            }
-        }
-
-        internal void DisableIfActive()
-        {
-            if (gameObject.activeInHierarchy)
-            {
-                OnDisable();
+                _elements.Run(p_enabled ? m => m.EnableElement() : m => m.DisableElement());
             }
         }
     }

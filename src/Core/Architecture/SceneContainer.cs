@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ElleLia.Core.Architecture.Data;
 using UnityEngine;
 using Zenject;
@@ -45,17 +46,17 @@ namespace ElleLia.Core.Architecture.Logic
                 objectContainer.Initialize();
             }
             _elements.Run(m => m.EnableElement());
-            foreach (ObjectContainer objectContainer in _objects)
+            foreach (ObjectContainer objectContainer in _objects.Where(o => o.gameObject.activeInHierarchy))
             {
-                objectContainer.EnableIfActive();
+                objectContainer.SetEnabled(true);
             }
         }
 
         public void Unload()
         {
-            foreach (ObjectContainer objectContainer in _objects)
+            foreach (ObjectContainer objectContainer in _objects.Where(o => o.gameObject.activeInHierarchy))
             {
-                objectContainer.DisableIfActive();
+                objectContainer.SetEnabled(false);
             }
             _elements.Run(m => m.DisableElement());
             foreach (ObjectContainer objectContainer in _objects)
