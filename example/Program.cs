@@ -249,10 +249,7 @@ public class Host
             lines.Add($"Prompt: {Texts["Object Name"].text} [{Texts["Input Text"].text}] {Texts["Action Text"].text}");
         }
         lines.Add($"HUD {(_hud.activeSelf ? "shown" : "hidden")}; cursor {(Cursor.visible ? "free" : "locked")}; UI input {(Scene.GetElement<ElleLia.Core.Input.Logic.IInputSceneManager>().IsUiInputEnabled ? "on" : "off")}; locale {LocalizationManager.Locale.Identifier.Code}, typewriter {_dialogueUI.gameObject.GetComponentsInChildren<AbstractTypewriterEffect>(true)[0].charactersPerSecond}/s");
-        if (_dialoguePanel.activeSelf)
-        {
-            lines.Add($"Dialogue panel: {Texts["Settler_Name"].text}{(_infoIcon.activeSelf ? " (i)" : "")}");
-        }
+        lines.Add(_dialoguePanel.activeSelf ? $"Dialogue panel: shown, {Texts["Settler_Name"].text}{(_infoIcon.activeSelf ? " (i)" : "")}" : "Dialogue panel: hidden");
         if (DialogueManager.isConversationActive || _subtitleShown != _dialogueUI.subtitleText.text)
         {
             lines.Add("Subtitle: " + (_subtitleShown = _dialogueUI.subtitleText.text));

@@ -67,10 +67,10 @@ public class JobTests : IDisposable
     {
         Do("look Anna", "talk");
         Assert.Contains("HUD hidden; cursor free; UI input on", _host.Screen());
-        Assert.Contains("Dialogue panel: Anna (i)", _host.Screen());
+        Assert.Contains("Dialogue panel: shown, Anna (i)", _host.Screen());
         Do("stop");
         Assert.Contains("HUD shown; cursor locked; UI input off", _host.Screen());
-        Assert.DoesNotContain("Dialogue panel", _host.Screen());
+        Assert.Contains("Dialogue panel: hidden", _host.Screen());
     }
 
     [Fact]
