@@ -69,7 +69,7 @@ namespace GameCreator.Runtime.VisualScripting
 
     public abstract class Instruction
     {
-        public virtual string Title => GetType().Name;
+        public abstract string Title { get; }
         protected Task DefaultResult => Task.CompletedTask;
         protected abstract Task Run(Args p_args);
 
@@ -95,7 +95,7 @@ namespace GameCreator.Runtime.VisualScripting
 
     public abstract class Condition
     {
-        protected virtual string Summary => GetType().Name;
+        protected abstract string Summary { get; }
         protected abstract bool Run(Args p_args);
 
         public bool Check(Args p_args) => Run(p_args);
