@@ -11,5 +11,7 @@ namespace DG.Tweening
             position.x = p_endValue;
             p_target.position = position;
         }
+
+        public static int DOComplete(this Component p_target) => 0;
     }
 }

@@ -263,7 +263,7 @@ Another conversation is active.", _log.ToString().Trim().Replace("\r", ""));
     [Fact]
     public void SwitchDialogueIgnoresActorsWithoutInterlocutorOrGuid()
     {
-        Lua.Run("switchDialogue('Player', 'Mara_Secret') switchDialogue('Stranger', 'Mara_Secret')");
+        Lua.Run("switchDialogue('Player', 'Mara_Secret') switchDialogue('Stranger', 'Mara_Secret') switchDialogue('Nobody', 'Mara_Secret')");
         Assert.All(_host.Npcs.Keys, n => Assert.Equal(n + "_Talk", _host.Interlocutor(n).DialogueReference.Conversation));
     }
 }

@@ -154,13 +154,12 @@ namespace ElleLia.VF.Dialogues.Logic {
         }
 
         /// <summary>
-        /// The actor's "Guid" Lua field must parse as a Guid. Unknown, non-interlocutor or
-        /// empty-Guid targets are ignored. The new reference is never forced.
+        /// Unknown, non-interlocutor, missing, malformed or empty-Guid targets are ignored. The new
+        /// reference is never forced.
         /// </summary>
         private void Lua_switchDialogue(string p_actor, string p_conversation) {
             string guidString = DialogueLua.GetActorField(p_actor, "Guid").asString;
-            var guid = new Guid(guidString);
-            if (guid == Guid.Empty) {
+            if (!Guid.TryParse(guidString, out Guid guid) || guid == Guid.Empty) {
                 return;
             }
             var container = _guidSceneManager.ResolveGuid(guid);

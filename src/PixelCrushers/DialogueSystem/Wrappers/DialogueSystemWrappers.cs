@@ -180,11 +180,12 @@ namespace PixelCrushers.DialogueSystem.Wrappers
         }
 
         /// <summary>
-        /// World-space x is cached so exit can tween back; a second enter before the tween ends
-        /// would cache a shifted x.
+        /// World-space x is cached so exit can tween back; a running slide is completed first so
+        /// the cached x is the resting one.
         /// </summary>
         public void OnPointerEnter(PointerEventData eventData)
         {
+            Background.DOComplete();
             _cacheX = Background.position.x;
             // Moves 20 world units left over 0.1 s, e.g. from x 500 to 480.
             float newX = Background.position.x - 20f;
