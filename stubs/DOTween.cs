@@ -12,6 +12,6 @@ namespace DG.Tweening
             p_target.position = position;
         }
 
-        public static int DOComplete(this Component p_target) => 0;
+        public static void DOComplete(this Transform p_target) { }
     }
 }
