@@ -10,13 +10,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Each test plays the player's part on the example's scene.</summary>
-public class JobTests : IDisposable
+public class DialogueTests : IDisposable
 {
     private readonly Host _host = new Host(Host.SamplePath);
     private readonly StringWriter _log = new StringWriter();
     private readonly TextWriter _console = Console.Out;
 
-    public JobTests() => Console.SetOut(_log);
+    public DialogueTests() => Console.SetOut(_log);
 
     public void Dispose()
     {
@@ -31,7 +31,7 @@ public class JobTests : IDisposable
     private DialogueUIInfoTooltipController Tooltip => _host.Texts["Settler_Name"].transform.parent.gameObject.GetComponentsInChildren<DialogueUIInfoTooltipController>(true)[0];
 
     [Fact]
-    public void J1_TalkToSomeone()
+    public void TalkToSomeone()
     {
         Do("look Anna");
         Assert.Equal(("Anna", "E", "Talk"), (Text("Object Name"), Text("Input Text"), Text("Action Text")));
@@ -41,7 +41,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J2_ConversationEnds()
+    public void ConversationEnds()
     {
         int ended = 0;
         _host.Dialogues.OnEndDialogue += () => ended++;
@@ -54,7 +54,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J3_StartConversationByName()
+    public void StartConversationByName()
     {
         _host.Dialogues.StartDialogue("Mara_Talk");
         Assert.Equal((true, "Just passing through."), (_host.Dialogues.IsAnyDialogueActive(), Text("Subtitle")));
@@ -63,7 +63,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J4_DialoguePanel()
+    public void DialoguePanel()
     {
         Do("look Anna", "talk");
         Assert.Contains("HUD hidden; cursor free; UI input on", _host.Screen());
@@ -74,7 +74,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J5_TypewriterSpeedByLanguage()
+    public void TypewriterSpeedByLanguage()
     {
         Do("locale zh");
         Assert.Contains("locale zh, typewriter 10/s", _host.Screen());
@@ -83,7 +83,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J6_SettlerInfoTooltip()
+    public void SettlerInfoTooltip()
     {
         Do("look Anna", "talk", "info");
         Assert.Contains("Content, houseValue Cabin, professionValue Farmer, healthValue -, fuelConsumption 76%, foodConsumption 50%", _host.Screen());
@@ -92,7 +92,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J7_ReplyMenu()
+    public void ReplyMenu()
     {
         Do("look Anna", "talk");
         // Types: with an icon, without an icon, unknown, none.
@@ -104,7 +104,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J8_ReplyButton()
+    public void ReplyButton()
     {
         Do("look Anna", "talk", "hover 1");
         Assert.Contains("Any news? RGBA(1, 0.8, 0.2, 1), icon quest-icon, hovered, background x 480", _host.Screen());
@@ -118,7 +118,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J9_SwitchDialogueFromLua()
+    public void SwitchDialogueFromLua()
     {
         Do("look Anna", "talk", "choose 3");
         var reference = _host.Interlocutor("Mara").DialogueReference;
@@ -126,7 +126,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J10_SaveAndLoadLuaFlags()
+    public void SaveAndLoadLuaFlags()
     {
         Do("look Anna", "talk", "choose 3", "save " + SavePath);
         DialogueLua.SetVariable("secretDialogue", false);
@@ -140,7 +140,7 @@ public class JobTests : IDisposable
     private static string SavePath => Path.Combine(Path.GetTempPath(), "dialogues-test-save.json");
 
     [Fact]
-    public void J11_SaveAndLoadInterlocutor()
+    public void SaveAndLoadInterlocutor()
     {
         Do("look Anna", "talk", "choose 4", "save " + SavePath);
         Anna.Reset();
@@ -151,7 +151,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J12_QuestStepOnDialogueEntry()
+    public void QuestStepOnDialogueEntry()
     {
         Assert.Equal("Talk to Anna", _host.Quest.ObjectiveText);
         Do("look Anna", "talk", "choose 2");
@@ -161,21 +161,21 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J13_QuestSwitchesConversation()
+    public void QuestSwitchesConversation()
     {
         _host.Dialogues.StartDialogue("Anna_Talk", "News");
         Assert.Equal("Bjorn_Quest", _host.Interlocutor("Bjorn").DialogueReference.Conversation);
     }
 
     [Fact]
-    public void J14_ConditionIsCharacterInDialogue()
+    public void ConditionIsCharacterInDialogue()
     {
         Do("indialogue Anna", "look Anna", "talk", "indialogue Anna", "choose 4", "indialogue Anna");
         Assert.Equal(new[] { "False", "True", "False" }, _log.ToString().Split('\n').Where(l => l.StartsWith("Is Self In Dialogue (Anna)")).Select(l => l.Trim().Split(' ').Last()));
     }
 
     [Fact]
-    public void J15_InstructionToggleInterlocutor()
+    public void InstructionToggleInterlocutor()
     {
         Do("toggle Anna off");
         bool off = Anna.Enabled;
@@ -184,7 +184,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J16_InstructionWaitUntilDialogueEnd()
+    public void InstructionWaitUntilDialogueEnd()
     {
         Do("look Anna", "talk", "wait Anna", "hover 1");
         Assert.DoesNotContain("Wait Until Dialogue End (Anna) finished.", _log.ToString());
@@ -193,14 +193,14 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J17_PropertyGetRotationToInterlocutor()
+    public void PropertyGetRotationToInterlocutor()
     {
         Do("face Anna");
         Assert.Contains("Rotation of Anna to the player: Euler(0, 216.87, 0)", _log.ToString());
     }
 
     [Fact]
-    public void J18_Installing()
+    public void Installing()
     {
         _host.Npcs["Bjorn"].SetActive(false);
         _host.Npcs["Bjorn"].SetActive(true);
