@@ -42,9 +42,9 @@ namespace ElleLia.VF.Dialogues.Logic {
 
         public InterlocutorInteractableManager(IObjectContainer p_container, DialogueReference p_dialogueReference) : base(p_container) {
             DialogueReference = p_dialogueReference;
-            var data = p_container.Scene.Project.Databases.GetElement<InteractionsDatabaseSO>();
+            var interactionsDatabase = p_container.Scene.Project.Databases.GetElement<InteractionsDatabaseSO>();
             // Fixed id of the talk interaction definition in the interactions database.
-            InteractionDefinition = data.GetElementByID(458764u);
+            InteractionDefinition = interactionsDatabase.GetElementByID(458764u);
         }
         
         public void InitializeElement() {
@@ -74,14 +74,14 @@ namespace ElleLia.VF.Dialogues.Logic {
         /// <summary>
         /// Only one interaction can exist at a time; it is released in EndDialogue.
         /// </summary>
-        public bool TryCreateInteraction(IInteractionObjectManager p_insitgator, RaycastHit p_hitData, out Interaction.Logic.Interaction p_interaction) {
+        public bool TryCreateInteraction(IInteractionObjectManager p_instigator, RaycastHit p_hitData, out Interaction.Logic.Interaction p_interaction) {
             p_interaction = null;
 	            
             if (_interaction != null) {
                 return false; // Already occupied
             }
 	            
-            _interaction = new InterlocutorIntraction(p_insitgator, this);
+            _interaction = new InterlocutorIntraction(p_instigator, this);
             p_interaction = _interaction;
             return true;
         }

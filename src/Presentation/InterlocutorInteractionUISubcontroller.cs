@@ -16,9 +16,9 @@ namespace ElleLia.VF.Dialogues.Presentation
         private IInteractionSceneManager _interactionSceneManager;
         private InteractionDefinitionSO _interactionDefinition;
 
-        private TextMeshProUGUI _lootableName;
+        private TextMeshProUGUI _interactableName;
         private TextMeshProUGUI _inputText;
-        private TextMeshProUGUI _lootAction;
+        private TextMeshProUGUI _actionText;
         
         public uint InteractionUIPanelIndex => 0;
         /// <summary>
@@ -35,16 +35,16 @@ namespace ElleLia.VF.Dialogues.Presentation
             _interactionSceneManager = p_container.GetElement<IInteractionSceneManager>(true);
             
             // Reference names must match those set on the UI element.
-            _lootableName = p_uiElement.GetReference<TextMeshProUGUI>("Object Name");
+            _interactableName = p_uiElement.GetReference<TextMeshProUGUI>("Object Name");
             _inputText = p_uiElement.GetReference<TextMeshProUGUI>("Input Text");
-            _lootAction = p_uiElement.GetReference<TextMeshProUGUI>("Action Text");
+            _actionText = p_uiElement.GetReference<TextMeshProUGUI>("Action Text");
         }
 
         public void Setup(IInteractableObjectManager p_interactable, RaycastHit p_raycastHit)
         {
-            _lootableName.text = p_interactable.InteractableName;
+            _interactableName.text = p_interactable.InteractableName;
             _inputText.text = _interactionSceneManager.GetInputBindingString(_interactionDefinition.Input);
-            _lootAction.text = _interactionDefinition.GetInteractionText();
+            _actionText.text = _interactionDefinition.GetInteractionText();
         }
 
         public void Disable()
