@@ -184,10 +184,8 @@ namespace ElleLia.VF.Dialogues.Logic {
         /// indices.
         /// </summary>
         private void Save(Core.Save.Logic.ISaveRegisterController p_register) {
-            bool secretDialogue = DialogueLua.GetVariable("secretDialogue").asBool;
-            bool seaTraderKnown = DialogueLua.GetVariable("know_SeaTrader").asBool;
-            p_register.SetValue(0, secretDialogue);
-            p_register.SetValue(1, seaTraderKnown);
+            p_register.SetValue(0, DialogueLua.GetVariable("secretDialogue").asBool);
+            p_register.SetValue(1, DialogueLua.GetVariable("know_SeaTrader").asBool);
         }
         
         private void Load(Core.Save.Logic.ILoadRegisterController p_register) {

@@ -21,8 +21,7 @@ namespace ElleLia.VF.Dialogues.Logic {
             var rotation = Quaternion.LookRotation(playerContainer.GameObject.transform.position - transform.position);
             // Pitch and roll are dropped so the character stays upright, e.g. a player 2 units
             // higher still yields a level rotation.
-            var rot = Quaternion.Euler(0f, rotation.eulerAngles.y, 0f);
-            return rot;
+            return Quaternion.Euler(0f, rotation.eulerAngles.y, 0f);
         }
     }
 }
